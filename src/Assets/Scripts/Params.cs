@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Params : MonoBehaviour
+{
+   public static int RefreshRate = 50;
+}
