@@ -279,6 +279,7 @@ public class ScriptingEngine : MonoBehaviour
             if( strCmd.Equals("STOP")==true)
             {
                  RobotStop();
+                 iScriptLineIndex++;
 
                  szCurrentCommand   ="STOP";
                  szCurrentParameter ="";
@@ -312,7 +313,7 @@ public class ScriptingEngine : MonoBehaviour
                               //
                               // CONDITION DE FIN
                               //
-                              if( Math.Abs(fDistance-fDistanceToDo) <= fToleranceDistance )
+                              if( Math.Abs(fDistance-Math.Abs(fDistanceToDo)) <= fToleranceDistance )
                               {
                                   RobotStop();
                                   iCode = 0;
