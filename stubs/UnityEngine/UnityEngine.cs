@@ -139,18 +139,6 @@ namespace UnityEngine
             return component;
         }
 
-        public T GetComponent<T>()
-        {
-            foreach (Component component in components)
-            {
-                if (component is T)
-                {
-                    return (T)(object)component;
-                }
-            }
-            return default(T);
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> found = new List<T>();
@@ -162,6 +150,12 @@ namespace UnityEngine
                 }
             }
             return found.ToArray();
+        }
+
+        public T GetComponent<T>()
+        {
+            T[] found = GetComponents<T>();
+            return found.Length > 0 ? found[0] : default(T);
         }
 
         // the object itself first; a flat scene needs no more
