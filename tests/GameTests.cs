@@ -75,15 +75,30 @@ public class GameTests
         Assert.True(File.Exists(ScoreFile));
     }
 
-    [Fact]
-    public void TurnTurnsTheYawDown()
+    // a positive angle turns the yaw down
+    [Theory]
+    [InlineData("90", 270.0f, 1.0f)]
+    [InlineData("-90", 90.0f, -1.0f)]
+    public void TurnTurnsTheYaw(string angle, float yaw, float z)
     {
-        Build("", "TURN 90", "GO 1", "FINISH");
+        Build("", "TURN " + angle, "GO 1", "FINISH");
         Program.Run();
 
         // une marche d'angle par frame pres
-        Assert.InRange(360.0f - Program.robot.transform.eulerAngles.y, 88.0f, 92.5f);
-        Assert.InRange(Program.robot.transform.position.z, 0.9f, 1.0f);
+        Assert.InRange(Program.robot.transform.eulerAngles.y, yaw - 2.5f, yaw + 2.5f);
+        Assert.Equal(z, Program.robot.transform.position.z, 0.1f);
+    }
+
+    [Fact]
+    public void PastItsLastLineTheScriptEnds()
+    {
+        Build("", "GO 1");
+        Program.Run();
+
+        Assert.False(Program.robot.GetComponent<GameController>().isScriptRunning);
+        Assert.Equal(0.0f, Program.robot.GetComponent<GameController>().dbSpeed);
+        Assert.InRange(Program.robot.transform.position.x, 0.95f, 1.05f);
+        Assert.False(File.Exists(ScoreFile));
     }
 
     [Fact]
