@@ -140,12 +140,14 @@ public class GameTests
         Assert.Equal(Math.Exp(-0.0698 * 2.0), state.fVmax, 4);
     }
 
+    // STOP : le temps s'ecoule apres la fin du script
     [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void OutOfTimeOrFuelStopsTheRobot(bool time)
+    [InlineData("GO 100", true)]
+    [InlineData("GO 100", false)]
+    [InlineData("STOP", true)]
+    public void OutOfTimeOrFuelStopsTheRobot(string line, bool time)
     {
-        Build("", "GO 100", "FINISH");
+        Build("", line);
         Program.Frame();
         if (time)
         {
@@ -155,12 +157,22 @@ public class GameTests
         {
             state.fFuel = 1.0f;
         }
-        Program.Run();
+        for (int i = 0; i < 10; i++)
+        {
+            Program.Frame();
+        }
 
         Assert.Equal(0.0f, Program.robot.GetComponent<GameController>().dbSpeed);
         Assert.True(Program.robot.transform.position.x < 1.0f);
         Assert.True(File.Exists(ScoreFile));
         Assert.True(Sound("gameover-sound").isPlaying);
+
+        // then the script doesn't go on and the score isn't written again
+        File.Delete(ScoreFile);
+        Program.Frame();
+        Program.Frame();
+        Assert.Equal(0.0f, Program.robot.GetComponent<GameController>().dbSpeed);
+        Assert.False(File.Exists(ScoreFile));
     }
 
     [Fact]

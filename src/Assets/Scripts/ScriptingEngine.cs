@@ -365,7 +365,7 @@ public class ScriptingEngine : MonoBehaviour
     //                                     d'action dans le script...
     //
 
-    if( iScriptLineIndex >= tszScriptLines.Length )
+    if( iScriptLineIndex >= tszScriptLines.Length && iCode != -1 )
     {
         gControl.isScriptRunning = false;
         RobotStop();
@@ -382,6 +382,9 @@ public class ScriptingEngine : MonoBehaviour
              RobotState.fFuel           <= 0.0 )
          {
              RobotStop();
+
+             // CODE ARRET
+             iCode = -1;
 
           //
           // ON SAUVEGARDE LE SCORE
