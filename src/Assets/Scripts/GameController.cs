@@ -102,8 +102,8 @@ public class GameController : MonoBehaviour
        //
        // TRANSLATION DU ROBOT
        //
-       float frameRate = 50.0f;
-       Application.targetFrameRate = (int)frameRate;
+       float frameRate = Params.RefreshRate;
+       Application.targetFrameRate = Params.RefreshRate;
 
        dbAnglePerFrame       = RobotState.fVmax * 360.0 / (Mathf.PI * RobotState.fE * frameRate);
        dbTranslationPerFrame = ( RobotState.fVmax             / frameRate);

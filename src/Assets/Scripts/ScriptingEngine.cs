@@ -47,7 +47,7 @@ public class ScriptingEngine : MonoBehaviour
     float fDeltaT;
     void Start()
     {
-        fps = 50.0f;
+        fps = Params.RefreshRate;
 
       //
       // ON RECUPERE LES INFORMATIONS DU GAME CONTROLLER...
