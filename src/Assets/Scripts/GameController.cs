@@ -108,8 +108,6 @@ public class GameController : MonoBehaviour
        dbAnglePerFrame       = RobotState.fVmax * 360.0 / (Mathf.PI * RobotState.fE * frameRate);
        dbTranslationPerFrame = ( RobotState.fVmax             / frameRate);
 
-       Vector3 v3CurRobotOrientation = transform.eulerAngles;
-
        transform.Rotate(Vector3.up, (float)(dbh1*dbAnglePerFrame));
 
        Vector3 v3;

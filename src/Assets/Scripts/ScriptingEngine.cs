@@ -200,7 +200,6 @@ public class ScriptingEngine : MonoBehaviour
     if( iCode == 0 && iScriptLineIndex < tszScriptLines.Length)
     {
         string[]  tszBuffer = tszScriptLines[iScriptLineIndex].Split( new char[] {' ' }, StringSplitOptions.RemoveEmptyEntries);
-        int iLen = tszBuffer.Length;
 
             string strCmd = tszBuffer[0].Replace('.',',');
 
@@ -337,7 +336,7 @@ public class ScriptingEngine : MonoBehaviour
 
                                 var ecart2 = (int)(ecart / 360.0);
 
-                                ecart = ecart - ( (float) (ecart2) * 360.0f );
+                                ecart = ecart - ecart2 * 360.0f;
 
                                 ecart = ecart - 180.0f;
 
