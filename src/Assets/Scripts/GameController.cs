@@ -60,19 +60,19 @@ public class GameController : MonoBehaviour
         //
         // INITIALISATION DES REFERENCES A LA SIRENE
         //
-        Object tmp0 = GameObject.FindWithTag("hit-sound");
-        Object tmp1 = GameObject.FindWithTag("start-sound");
-        Object tmp2 = GameObject.FindWithTag("gameover-sound");
-        Object tmp3 = GameObject.FindWithTag("finish-sound");
+        Object oSoundHit = GameObject.FindWithTag("hit-sound");
+        Object oSoundStart = GameObject.FindWithTag("start-sound");
+        Object oSoundGameOver = GameObject.FindWithTag("gameover-sound");
+        Object oSoundFinish = GameObject.FindWithTag("finish-sound");
 
-        if ( tmp0 == null)
+        if ( oSoundHit == null)
         {
                  Debug.Log("IMPOSSIBLE DE CHARGER L'OBJET INITIAL OSoundHit...");
         }
-        soundHit   =  Unity.VisualScripting.ConversionUtility.ConvertTo<AudioSource>(tmp0);
-        gameStart  =  Unity.VisualScripting.ConversionUtility.ConvertTo<AudioSource>(tmp1);
-        gameOver   =  Unity.VisualScripting.ConversionUtility.ConvertTo<AudioSource>(tmp2);
-        gameFinish =  Unity.VisualScripting.ConversionUtility.ConvertTo<AudioSource>(tmp3);
+        soundHit   =  Unity.VisualScripting.ConversionUtility.ConvertTo<AudioSource>(oSoundHit);
+        gameStart  =  Unity.VisualScripting.ConversionUtility.ConvertTo<AudioSource>(oSoundStart);
+        gameOver   =  Unity.VisualScripting.ConversionUtility.ConvertTo<AudioSource>(oSoundGameOver);
+        gameFinish =  Unity.VisualScripting.ConversionUtility.ConvertTo<AudioSource>(oSoundFinish);
 
         if (soundHit == null)
         {
